@@ -1,0 +1,318 @@
+using System;
+using System.Linq;
+using System.Text;
+using System.Data;
+using System.Data.SqlClient;
+using Bralerio.Shared.DataAccess;
+using Bralerio.Shared.VMGold.MI.Common;
+using Bralerio.Shared.Report;
+using Bralerio.AppServices.BusinessLogic.VMGold.MI;
+
+namespace Bralerio.AppServices.BusinessLogic.VMGold.MI
+{
+    public class PolicyCurrentStatusBL
+    {
+        CommonLibBL commonLibBL;
+        DateTime startDate,
+                 endDate;
+
+        IProcessReportData iProcessReportData = null;
+        DataLib datalib = null;
+
+        public PolicyCurrentStatusBL()
+        {
+        }
+
+        public PolicyCurrentStatusBL(DataLib datalibrary)
+        {
+            datalib = datalibrary;
+        }
+
+        //This method must and should be there for every BL class inside the VMGold.REClient
+        public DataMembers ProcessData(ProcessParameters parameters)
+        {
+            DataMembers dataMembers = null;
+            DataMember dataMember = null;
+            DataSet reportData = null;
+
+            try
+            {
+                CreateDALInstance();
+
+                commonLibBL = new CommonLibBL(datalib);
+
+                reportData = iProcessReportData.ProcessReportData(parameters);
+
+                dataMembers = new DataMembers();
+                dataMember = new DataMember();
+
+                if (reportData.Tables["CashFlowChartData"].Rows.Count != 0)
+                {
+                    dataMember.DataSource = reportData;
+                    dataMember.ReportName = "MainReport";
+                    dataMember.ReportObjectType = ReportObjectType.DataMember;
+                    dataMembers.Add(dataMember);
+
+                    dataMember = new DataMember();
+                    dataMember.DataSource = reportData;
+                    dataMember.ReportName = "CashInChart";
+                    dataMember.ReportObjectType = ReportObjectType.Chart;
+                    dataMembers.Add(dataMember);
+
+                    dataMember = new DataMember();
+                    dataMember.DataSource = reportData;
+                    dataMember.ReportName = "MailingLabels";
+                    dataMember.ReportObjectType = ReportObjectType.Chart;
+                    dataMembers.Add(dataMember);
+                }
+            }
+            catch (Bralerio.AppServices.Exception.Exception Ex)
+            {
+                throw Ex;
+            }
+            catch (System.Exception Ex)
+            {
+                throw new Bralerio.AppServices.Exception.Exception("SYSTEM EXCEPTION occured in Bralerio.AppServices.BusinessLogic.VMGold.MI.CashFlowChartBL.ProcessData() " + Ex.Message, Ex);
+            }
+
+            return dataMembers;
+        }
+
+        //This method is used to get the data from Vmpro database
+        private DataSet GetVMPROData(DateTime CalcDate, DateTime CashFlowDate, string poliStatCode, bool InclLoyaAdd,
+                                       bool InclTermiBonus, bool ReverInterBonus, bool IncluForcastBonus, bool Senario, string strVMProAgency,
+                                       DataTable dtMembers)
+        {
+            DateTime inflowDate;
+            DataTable dtLifeAssusrid, dtSurvival; 
+
+            DataRow dtRow;
+
+            StringBuilder membids = new StringBuilder();
+
+            object sharedBonusData = null;
+            var sharedBonusDOP = new ADODB.RecordsetClass();
+            var sharedBonusPosted = new ADODB.RecordsetClass();
+            DataSet sharedBonusDataSet = new DataSet();
+            DataTable cashFlowTable = new DataTable("poliCashFlowDeta");
+
+            cashFlowTable.Columns.Add("PoliKey", typeof(int));
+            cashFlowTable.Columns.Add("PoliNumb", typeof(string));
+            cashFlowTable.Columns.Add("MembID", typeof(int));
+            cashFlowTable.Columns.Add("MembInde", typeof(int));
+            cashFlowTable.Columns.Add("ProdShorName", typeof(string));
+            cashFlowTable.Columns.Add("GrouID", typeof(int));
+            cashFlowTable.Columns.Add("GrouCode", typeof(string));
+            cashFlowTable.Columns.Add("GrouName", typeof(string));
+            cashFlowTable.Columns.Add("HeadFullName", typeof(string));
+            cashFlowTable.Columns.Add("ShorName", typeof(string));
+            cashFlowTable.Columns.Add("BirtDate", typeof(DateTime));
+            cashFlowTable.Columns.Add("Addr1", typeof(string));
+            cashFlowTable.Columns.Add("Addr2", typeof(string));
+            cashFlowTable.Columns.Add("Addr3", typeof(string));
+            cashFlowTable.Columns.Add("Addr4", typeof(string));
+            cashFlowTable.Columns.Add("City", typeof(string));
+            cashFlowTable.Columns.Add("PinCode", typeof(string));
+            cashFlowTable.Columns.Add("PersEmai", typeof(string));
+            cashFlowTable.Columns.Add("BusiEmai", typeof(string));
+            cashFlowTable.Columns.Add("DefaMobi", typeof(string));
+            cashFlowTable.Columns.Add("HeadDefaLandLine", typeof(string));
+            cashFlowTable.Columns.Add("CommDate", typeof(DateTime));
+            cashFlowTable.Columns.Add("Term", typeof(Byte));
+            cashFlowTable.Columns.Add("PremTerm", typeof(Byte));
+
+            cashFlowTable.Columns.Add("CashflowDate", typeof(DateTime));
+            cashFlowTable.Columns.Add("CashFlowAmou", typeof(double));
+            cashFlowTable.Columns.Add("NonGauAmount", typeof(double));
+            cashFlowTable.Columns.Add("GauAmount", typeof(double));
+            cashFlowTable.Columns.Add("CashFlowType", typeof(string));
+            cashFlowTable.Columns.Add("CashFlowDesc", typeof(string));
+
+            try
+            {
+                dtLifeAssusrid = commonLibBL.GetLICMaturityBeneficiaryMembers(startDate, endDate, strVMProAgency, poliStatCode, dtMembers);
+                dtSurvival = commonLibBL.GetLICSurvivalBenefits(startDate, endDate, strVMProAgency, poliStatCode, dtMembers, dtLifeAssusrid);
+
+                foreach (DataRow dr in dtSurvival.Rows)
+                {
+                    dtRow = cashFlowTable.NewRow();
+                    dtRow["PoliKey"] = 0;
+                    dtRow["PoliNumb"] = dr["PolicyNo"];
+                    dtRow["MembID"] = dr["MembId"];
+                    dtRow["MembInde"] = dr["MembInde"];
+                    dtRow["ProdShorName"] = "LIC - " + dr["Plan"].ToString();
+                    dtRow["GrouID"] = dr["GrouId"];
+                    dtRow["GrouCode"] = dr["GrouCode"].ToString();
+                    dtRow["GrouName"] = dr["GrouName"].ToString();
+                    dtRow["HeadFullName"] = dr["GrouName"].ToString();
+                    dtRow["ShorName"] = dr["ShorName"].ToString();
+
+                    dtRow["Addr1"] = dr["Addr1"].ToString();
+                    dtRow["Addr2"] = dr["Addr2"].ToString();
+                    dtRow["Addr3"] = dr["Addr3"].ToString();
+                    dtRow["Addr4"] = dr["Addr4"].ToString();
+                    dtRow["City"] = dr["City"].ToString();
+                    dtRow["PinCode"] = dr["PinCode"];
+                    dtRow["BusiEmai"] = dr["BusiEmai"];
+                    dtRow["DefaMobi"] = dr["BusiMobi"];
+                    dtRow["HeadDefaLandLine"] = dr["DefaTele"];
+                    dtRow["CommDate"] = dr["ComDate"];
+                    dtRow["Term"] = dr["Term"];
+                    dtRow["PremTerm"] = dr["PremTerm"];
+                    dtRow["CashFlowDate"] = dr["InflowDate"];
+
+                    if (Convert.ToDouble(dr["Bonus"]) == 0)
+                    {
+                        dtRow["NonGauAmount"] = DBNull.Value;
+                    }
+                    else
+                    {
+                        dtRow["NonGauAmount"] = Convert.ToDouble(dr["Bonus"]);
+                    }
+
+                    dtRow["GauAmount"] = Convert.ToDouble(dr["Amount"]);
+
+                    dtRow["CashFlowDesc"] = dr["Remarks"].ToString();
+
+                    cashFlowTable.Rows.Add(dtRow);
+                }
+
+                if (dtLifeAssusrid != null && dtLifeAssusrid.Rows.Count > 0)
+                {
+                    for (int count = 0; count < dtLifeAssusrid.Rows.Count; count++)
+                    {
+                        if (count == 0)
+                        {
+                            membids.Append(dtLifeAssusrid.Rows[count]["MembId"]);
+                        }
+                        else
+                        {
+                            membids.Append(",");
+                            membids.Append(dtLifeAssusrid.Rows[count]["MembId"]);
+                        }
+                    }
+
+                    if (sharedBonusData != null)
+                    {
+                        if (sharedBonusPosted != null)
+                        {
+                            if (!sharedBonusPosted.EOF) sharedBonusPosted.MoveFirst();
+
+                            while (!sharedBonusPosted.EOF)
+                            {
+                                string policyNo = "";
+                                inflowDate = Convert.ToDateTime(sharedBonusPosted.Fields["inflowdt"].Value);
+
+                                if (inflowDate <= endDate)
+                                {
+                                    sharedBonusDOP.Filter = "";
+                                    policyNo = Convert.ToString(sharedBonusPosted.Fields["PolicyNo"].Value);
+                                    sharedBonusDOP.Filter = "PolicyNo='" + policyNo + "'";
+
+                                    dtRow = cashFlowTable.NewRow();
+                                    dtRow["PoliKey"] = 0;
+                                    dtRow["PoliNumb"] = sharedBonusDOP.Fields["PolicyNo"].Value;
+                                    dtRow["MembID"] = sharedBonusDOP.Fields["Membid"].Value;
+                                    dtRow["MembInde"] = sharedBonusDOP.Fields["Membinde"].Value;
+                                    dtRow["ProdShorName"] = "LIC - " + sharedBonusDOP.Fields["PlanName"].Value?.ToString();
+                                    dtRow["GrouCode"] = Convert.ToString(sharedBonusDOP.Fields["GroupCode"].Value);
+                                    dtRow["GrouName"] = Convert.ToString(sharedBonusDOP.Fields["HeadName"].Value);
+                                    dtRow["HeadFullName"] = Convert.ToString(sharedBonusDOP.Fields["HeadName"].Value);
+                                    dtRow["ShorName"] = Convert.ToString(sharedBonusDOP.Fields["Name"].Value);
+                                    dtRow["BirtDate"] = Convert.ToDateTime(sharedBonusDOP.Fields["DOBR"].Value);
+
+                                    dtRow["Addr1"] = Convert.ToString(sharedBonusDOP.Fields["Radd1"].Value);
+                                    dtRow["Addr2"] = Convert.ToString(sharedBonusDOP.Fields["Radd2"].Value);
+                                    dtRow["Addr3"] = Convert.ToString(sharedBonusDOP.Fields["Radd3"].Value);
+                                    dtRow["Addr4"] = sharedBonusDOP.Fields["Radd4"].Value;
+                                    dtRow["City"] = "";
+                                    dtRow["PinCode"] = sharedBonusDOP.Fields["Rpin"].Value;
+                                    dtRow["PersEmai"] = sharedBonusDOP.Fields["Email"].Value;
+                                    dtRow["BusiEmai"] = sharedBonusDOP.Fields["Email"].Value;
+                                    dtRow["DefaMobi"] = sharedBonusDOP.Fields["MobiNumb"].Value;
+                                    dtRow["HeadDefaLandLine"] = sharedBonusDOP.Fields["Ctel"].Value;
+                                    dtRow["CommDate"] = sharedBonusDOP.Fields["ComDate"].Value;
+                                    dtRow["Term"] = sharedBonusDOP.Fields["Term"].Value;
+                                    dtRow["PremTerm"] = sharedBonusDOP.Fields["PremTerm"].Value;
+                                    dtRow["CashflowDate"] = sharedBonusPosted.Fields["inflowdt"].Value;
+
+                                    if (Convert.ToSingle(sharedBonusPosted.Fields["bonus"].Value) == 0)
+                                    {
+                                        dtRow["NonGauAmount"] = DBNull.Value;
+                                    }
+                                    else
+                                    {
+                                        dtRow["NonGauAmount"] = Convert.ToSingle(sharedBonusPosted.Fields["bonus"].Value);
+                                    }
+
+                                    if (Convert.ToSingle(sharedBonusPosted.Fields["amount"].Value) == 0)
+                                    {
+                                        dtRow["GauAmount"] = DBNull.Value;
+                                    }
+                                    else
+                                    {
+                                        dtRow["GauAmount"] = Convert.ToDouble(sharedBonusPosted.Fields["amount"].Value);
+                                    }
+
+                                    dtRow["CashFlowDesc"] = sharedBonusPosted.Fields["Type"].Value;
+
+                                    cashFlowTable.Rows.Add(dtRow);
+                                }
+
+                                sharedBonusPosted.MoveNext();
+                            }
+                        }
+                    }
+                }
+
+                sharedBonusDataSet.Tables.Add(cashFlowTable);
+            }
+            catch (Bralerio.AppServices.Exception.Exception Ex)
+            {
+                throw Ex;
+            }
+            catch (System.Exception Ex)
+            {
+                throw new Bralerio.AppServices.Exception.Exception("SYSTEM EXCEPTION occured in Bralerio.AppServices.BusinessLogic.VMGold.MI.CashFlowChartBL.GetVMPROData() " + Ex.Message, Ex);
+            }
+
+            sharedBonusData = null;
+
+            return sharedBonusDataSet;
+        }
+
+        //This method is used to fill the vmpro data with the real data
+        private DataSet FillVmproData(DataSet vmproDataSet, DataSet CashFlowChartDataSet)
+        {
+            if (vmproDataSet.Tables.Count != 0)
+            {
+                foreach (DataRow dr in vmproDataSet.Tables["poliCashFlowDeta"].Rows)
+                {
+                    CashFlowChartDataSet.Tables["CashFlowChartData"].ImportRow(dr);
+                }
+            }
+
+            return CashFlowChartDataSet;
+        }
+
+        //This method is used to create ProcessReportData DAL Instance
+        private void CreateDALInstance()
+        {
+            try
+            {
+                if (iProcessReportData == null)
+                {
+                    iProcessReportData = Bralerio.AppServices.DataAccess.DALFactory.VMGold.MI.MIREClientDALFactory.GetMIREClientDAL(Bralerio.Shared.VMGold.MI.REClient.Insurence, datalib);
+                }
+            }
+            catch (Bralerio.AppServices.Exception.Exception Ex)
+            {
+                throw Ex;
+            }
+            catch (System.Exception Ex)
+            {
+                throw new Bralerio.AppServices.Exception.Exception("SYSTEM EXCEPTION occured in Bralerio.AppServices.BusinessLogic.VMGold.MI.CashFlowChartBL.ProcessData() " + Ex.Message, Ex);
+            }
+        }
+    }
+}
