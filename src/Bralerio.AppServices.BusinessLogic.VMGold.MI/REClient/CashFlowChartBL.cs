@@ -122,7 +122,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MI
                     Divival = 6;
                     break;
                 case "Q":
-                    Divival = 4;
+                    Divival = 3;
                     break;
                 case "M":
                     Divival = 1;
