@@ -2,7 +2,7 @@
 # Installs MariaDB from Debian's packages when it is missing, starts it when it is not running,
 # and creates the vmgold database from db/schema.sql when it does not exist.
 set -e
-if ! command -v mariadbd >/dev/null; then
+if ! dpkg -s mariadb-server >/dev/null 2>&1; then
   apt-get update -qq
   DEBIAN_FRONTEND=noninteractive apt-get install -y -qq mariadb-server >/dev/null
 fi
