@@ -1,4 +1,6 @@
+using System;
 using System.Data;
+using System.Linq;
 using Bralerio.AppServices.BusinessLogic.VMGold.MI;
 using Bralerio.Shared.Report;
 using Xunit;
@@ -23,7 +25,7 @@ namespace VMGold.MI.Tests
             DataSet calendar = Calendar(false);
 
             Assert.Equal(new[] { "ST-1002 2026-06-30", "HC-1003 2026-09-10", "HC-1003 2027-03-10" },
-                System.Linq.Enumerable.Select(calendar.Tables["REPremCalenData"].Select(), row => row["PoliNumb"] + " " + ((System.DateTime)row["DueDate"]).ToString("yyyy-MM-dd")));
+                calendar.Tables["REPremCalenData"].Select().Select(row => row["PoliNumb"] + " " + ((DateTime)row["DueDate"]).ToString("yyyy-MM-dd")));
             Assert.Equal(new[] { "12000", "0", "0" }, Column(calendar.Tables["PremiumCalenderData"], "PremJune"));
             Assert.Equal(new[] { "0", "15000", "0" }, Column(calendar.Tables["PremiumCalenderData"], "PremSeptember"));
             Assert.Equal(new[] { "0", "0", "15000" }, Column(calendar.Tables["PremiumCalenderData"], "PremMarch"));

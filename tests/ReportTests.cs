@@ -76,7 +76,7 @@ namespace VMGold.MI.Tests
             dynamic report = Activator.CreateInstance(reportClass, new DataLib(new MySqlConnection("Server=/run/mysqld/none.sock;Protocol=Unix;User ID=root")));
 
             Exception exception = Assert.Throws<Bralerio.AppServices.Exception.Exception>(() => (object)report.ProcessData(Parameters(
-                "TempCustomerGroupTable", View("GrouID", "1"), "TempPolicyHolderTable", null, "StartDate", "", "EndDate", "", "ShowLicData", false, "TempAgencyTable", null)));
+                "TempCustomerGroupTable", View("GrouID", "1"), "TempPolicyHolderTable", null, "StartDate", "", "EndDate", "")));
             Assert.IsType<MySqlException>(exception.InnerException);
         }
     }
