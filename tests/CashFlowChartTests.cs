@@ -50,6 +50,8 @@ namespace VMGold.MI.Tests
             Assert.All(quarterly.Skip(1), (date, i) => Assert.Equal(quarterly[i].AddMonths(3), date));
             Assert.Equal(new DateTime(2045, 4, 15), quarterly.Last());
             Assert.Equal(new[] { "2030-01-01", "2031-01-01", "2032-01-01", "2033-01-01" }, Column(cashFlows, "CashflowDate", "Type = 'Annuity' AND PoliNumb = 'HP-1004'"));
+            //HP-1006's mode 'A' is none of the handled letters: yearly, as for HP-1004's missing mode
+            Assert.Equal(new[] { "2030-01-10", "2031-01-10", "2032-01-10" }, Column(CashFlows("TempCustomerGroupTable", View("GrouID", "2")), "CashflowDate", "Type = 'Annuity'"));
         }
 
         public static TheoryData<object[], string[]> LicCases = new TheoryData<object[], string[]>
@@ -57,7 +59,8 @@ namespace VMGold.MI.Tests
             { new object[] { "RecordOnly", true }, new[] { "L100 2027-01-31", "L101 2031-08-15", "L100 2035-01-31" } },
             { new object[] { "TempAgencyTable", null }, new[] { "L100 2027-01-31", "L103 2030-03-01", "L100 2035-01-31" } },
             { new object[] { "TempAgencyTable", null, "StartDate", "", "EndDate", new DateTime(2000, 1, 1) }, new[] { "L100 2027-01-31", "L103 2030-03-01", "L100 2035-01-31" } },
-            { new object[] { "TempAgencyTable", View("Application,AgenCode", "VMPro,A1", "VMGold,G7") }, new string[0] },
+            { new object[] { "TempAgencyTable", View("Application,AgenCode", "VMPro,A1", "VMGold,G7") }, new[] { "L100 2027-01-31", "L100 2035-01-31" } },
+            { new object[] { "TempAgencyTable", View("Application,AgenCode", "VMGold,G7") }, new string[0] },
             { new object[] { "TempInsurerTable", View("LookUpID", "2") }, new string[0] },
             { new object[] { "TempAgencyTable", null, "ShowLicData", false }, new string[0] },
         };

@@ -34,7 +34,8 @@ namespace VMGold.MI.Tests
         [Fact]
         public void LicDueDates_FromPremiumMonthsWithinTheYear_ClampedToMonthEnd_NoneBeforeCommencement()
         {
-            DataTable dues = Calendar(true).Tables["REPremCalenData"];
+            DataSet calendar = Calendar(true);
+            DataTable dues = calendar.Tables["REPremCalenData"];
 
             //L100 is due in February and August from the 31st, the next year's February clamped to its end
             Assert.Equal(new[] { "2027-02-28", "2026-08-31" }, Column(dues, "DueDate", "PoliNumb = 'L100'"));
@@ -44,6 +45,8 @@ namespace VMGold.MI.Tests
             Assert.Equal(new[] { "2026-05-10" }, Column(dues, "DueDate", "PoliNumb = 'L102'"));
             //L103's premium term ended in 2020
             Assert.Equal(14, dues.Rows.Count);
+            //the month columns hold the LIC dues too
+            Assert.Equal(new[] { "0", "8000" }, Column(calendar.Tables["PremiumCalenderData"], "PremAugust", "PoliNumb = 'L100'"));
         }
     }
 }

@@ -115,6 +115,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MI
             int Divival = 0;
             switch (premMode)
             {
+                default:
                 case "Y":
                     Divival = 12;
                     break;
@@ -186,7 +187,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MI
                         }
                         else
                         {
-                            showVMProData = false;
+                            showVMProData = strVMPROAgency != "";
                         }
                     }
                 }

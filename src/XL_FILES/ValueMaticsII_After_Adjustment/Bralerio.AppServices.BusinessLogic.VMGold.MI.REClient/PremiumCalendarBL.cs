@@ -120,7 +120,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MI
             DataTable calendarMonthWiseTable = null;
             IntializeCalendarTable(ref calendarMonthWiseTable);
 
-            GenerateCalendar(policySet, ref calendarMonthWiseTable);
+            GenerateCalendar(tmpPremCalDataTable, ref calendarMonthWiseTable);
             #endregion
 
             #region Package data into the final data set for returning
@@ -226,7 +226,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MI
 
             return EOM;
         }
-        private void GenerateCalendar(DataSet policyDetails, ref DataTable calendarTable)
+        private void GenerateCalendar(DataTable policyDetails, ref DataTable calendarTable)
         {
             //Initializing record level variable
             int noofMonths = 0;
@@ -239,7 +239,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MI
             //Exception Handling
             try
             {
-                foreach (DataRow row in policyDetails.Tables["PremCalenData"].Rows)
+                foreach (DataRow row in policyDetails.Rows)
                 {
                     topLevelRow = calendarTable.NewRow();
 
