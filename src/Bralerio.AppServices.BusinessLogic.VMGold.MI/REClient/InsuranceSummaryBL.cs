@@ -73,16 +73,16 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MI
                                        DataTable dtMembers)
         {
             DateTime inflowDate;
-            DataTable dtLifeAssusrid, dtSurvival; 
+            DataTable dtLifeAssured, dtSurvival; 
 
             DataRow dtRow;
 
             StringBuilder membids = new StringBuilder();
 
-            object sharedBonusData = null;
-            var sharedBonusDOP = new ADODB.RecordsetClass();
-            var sharedBonusPosted = new ADODB.RecordsetClass();
-            DataSet sharedBonusDataSet = new DataSet();
+            object vmproAccess = null;
+            var tempPayOutGen = new ADODB.RecordsetClass();
+            var vmproRecords = new ADODB.RecordsetClass();
+            DataSet reportDataSource = new DataSet();
             DataTable cashFlowTable = new DataTable("poliCashFlowDeta");
 
             cashFlowTable.Columns.Add("PoliKey", typeof(int));
@@ -119,8 +119,8 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MI
 
             try
             {
-                dtLifeAssusrid = commonLibBL.GetLICMaturityBeneficiaryMembers(startDate, endDate, strVMProAgency, poliStatCode, dtMembers);
-                dtSurvival = commonLibBL.GetLICSurvivalBenefits(startDate, endDate, strVMProAgency, poliStatCode, dtMembers, dtLifeAssusrid);
+                dtLifeAssured = commonLibBL.GetLICMaturityBeneficiaryMembers(startDate, endDate, strVMProAgency, poliStatCode, dtMembers);
+                dtSurvival = commonLibBL.GetLICSurvivalBenefits(startDate, endDate, strVMProAgency, poliStatCode, dtMembers, dtLifeAssured);
 
 
                 foreach (DataRow dr in dtSurvival.Rows)
@@ -167,95 +167,95 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MI
                     cashFlowTable.Rows.Add(dtRow);
                 }
 
-                if (dtLifeAssusrid != null && dtLifeAssusrid.Rows.Count > 0)
+                if (dtLifeAssured != null && dtLifeAssured.Rows.Count > 0)
                 {
-                    for (int count = 0; count < dtLifeAssusrid.Rows.Count; count++)
+                    for (int count = 0; count < dtLifeAssured.Rows.Count; count++)
                     {
                         if (count == 0)
                         {
-                            membids.Append(dtLifeAssusrid.Rows[count]["MembId"]);
+                            membids.Append(dtLifeAssured.Rows[count]["MembId"]);
                         }
                         else
                         {
                             membids.Append(",");
-                            membids.Append(dtLifeAssusrid.Rows[count]["MembId"]);
+                            membids.Append(dtLifeAssured.Rows[count]["MembId"]);
                         }
                     }
 
-                    if (sharedBonusData != null)
+                    if (vmproAccess != null)
                     {
-                        if (sharedBonusPosted != null)
+                        if (vmproRecords != null)
                         {
-                            if (!sharedBonusPosted.EOF) sharedBonusPosted.MoveFirst();
+                            if (!vmproRecords.EOF) vmproRecords.MoveFirst();
 
-                            while (!sharedBonusPosted.EOF)
+                            while (!vmproRecords.EOF)
                             {
                                 string policyNo = "";
-                                inflowDate = Convert.ToDateTime(sharedBonusPosted.Fields["inflowdt"].Value);
+                                inflowDate = Convert.ToDateTime(vmproRecords.Fields["inflowdt"].Value);
 
                                 if (inflowDate <= endDate)
                                 {
-                                    sharedBonusDOP.Filter = "";
-                                    policyNo = Convert.ToString(sharedBonusPosted.Fields["PolicyNo"].Value);
-                                    sharedBonusDOP.Filter = "PolicyNo='" + policyNo + "'";
+                                    tempPayOutGen.Filter = "";
+                                    policyNo = Convert.ToString(vmproRecords.Fields["PolicyNo"].Value);
+                                    tempPayOutGen.Filter = "PolicyNo='" + policyNo + "'";
 
                                     dtRow = cashFlowTable.NewRow();
                                     dtRow["PoliKey"] = 0;
-                                    dtRow["PoliNumb"] = sharedBonusDOP.Fields["PolicyNo"].Value;
-                                    dtRow["MembID"] = sharedBonusDOP.Fields["Membid"].Value;
-                                    dtRow["MembInde"] = sharedBonusDOP.Fields["Membinde"].Value;
-                                    dtRow["ProdShorName"] = "LIC - " + sharedBonusDOP.Fields["PlanName"].Value?.ToString();
-                                    dtRow["GrouCode"] = Convert.ToString(sharedBonusDOP.Fields["GroupCode"].Value);
-                                    dtRow["GrouName"] = Convert.ToString(sharedBonusDOP.Fields["HeadName"].Value);
-                                    dtRow["HeadFullName"] = Convert.ToString(sharedBonusDOP.Fields["HeadName"].Value);
-                                    dtRow["ShorName"] = Convert.ToString(sharedBonusDOP.Fields["Name"].Value);
-                                    dtRow["BirtDate"] = Convert.ToDateTime(sharedBonusDOP.Fields["DOBR"].Value);
+                                    dtRow["PoliNumb"] = tempPayOutGen.Fields["PolicyNo"].Value;
+                                    dtRow["MembID"] = tempPayOutGen.Fields["Membid"].Value;
+                                    dtRow["MembInde"] = tempPayOutGen.Fields["Membinde"].Value;
+                                    dtRow["ProdShorName"] = "LIC - " + tempPayOutGen.Fields["PlanName"].Value?.ToString();
+                                    dtRow["GrouCode"] = Convert.ToString(tempPayOutGen.Fields["GroupCode"].Value);
+                                    dtRow["GrouName"] = Convert.ToString(tempPayOutGen.Fields["HeadName"].Value);
+                                    dtRow["HeadFullName"] = Convert.ToString(tempPayOutGen.Fields["HeadName"].Value);
+                                    dtRow["ShorName"] = Convert.ToString(tempPayOutGen.Fields["Name"].Value);
+                                    dtRow["BirtDate"] = Convert.ToDateTime(tempPayOutGen.Fields["DOBR"].Value);
 
-                                    dtRow["Addr1"] = Convert.ToString(sharedBonusDOP.Fields["Radd1"].Value);
-                                    dtRow["Addr2"] = Convert.ToString(sharedBonusDOP.Fields["Radd2"].Value);
-                                    dtRow["Addr3"] = Convert.ToString(sharedBonusDOP.Fields["Radd3"].Value);
-                                    dtRow["Addr4"] = sharedBonusDOP.Fields["Radd4"].Value;
+                                    dtRow["Addr1"] = Convert.ToString(tempPayOutGen.Fields["Radd1"].Value);
+                                    dtRow["Addr2"] = Convert.ToString(tempPayOutGen.Fields["Radd2"].Value);
+                                    dtRow["Addr3"] = Convert.ToString(tempPayOutGen.Fields["Radd3"].Value);
+                                    dtRow["Addr4"] = tempPayOutGen.Fields["Radd4"].Value;
                                     dtRow["City"] = "";
-                                    dtRow["PinCode"] = sharedBonusDOP.Fields["Rpin"].Value;
-                                    dtRow["PersEmai"] = sharedBonusDOP.Fields["Email"].Value;
-                                    dtRow["BusiEmai"] = sharedBonusDOP.Fields["Email"].Value;
-                                    dtRow["DefaMobi"] = sharedBonusDOP.Fields["MobiNumb"].Value;
-                                    dtRow["HeadDefaLandLine"] = sharedBonusDOP.Fields["Ctel"].Value;
-                                    dtRow["CommDate"] = sharedBonusDOP.Fields["ComDate"].Value;
-                                    dtRow["Term"] = sharedBonusDOP.Fields["Term"].Value;
-                                    dtRow["PremTerm"] = sharedBonusDOP.Fields["PremTerm"].Value;
-                                    dtRow["CashflowDate"] = sharedBonusPosted.Fields["inflowdt"].Value;
+                                    dtRow["PinCode"] = tempPayOutGen.Fields["Rpin"].Value;
+                                    dtRow["PersEmai"] = tempPayOutGen.Fields["Email"].Value;
+                                    dtRow["BusiEmai"] = tempPayOutGen.Fields["Email"].Value;
+                                    dtRow["DefaMobi"] = tempPayOutGen.Fields["MobiNumb"].Value;
+                                    dtRow["HeadDefaLandLine"] = tempPayOutGen.Fields["Ctel"].Value;
+                                    dtRow["CommDate"] = tempPayOutGen.Fields["ComDate"].Value;
+                                    dtRow["Term"] = tempPayOutGen.Fields["Term"].Value;
+                                    dtRow["PremTerm"] = tempPayOutGen.Fields["PremTerm"].Value;
+                                    dtRow["CashflowDate"] = vmproRecords.Fields["inflowdt"].Value;
 
-                                    if (Convert.ToSingle(sharedBonusPosted.Fields["bonus"].Value) == 0)
+                                    if (Convert.ToSingle(vmproRecords.Fields["bonus"].Value) == 0)
                                     {
                                         dtRow["NonGauAmount"] = DBNull.Value;
                                     }
                                     else
                                     {
-                                        dtRow["NonGauAmount"] = Convert.ToSingle(sharedBonusPosted.Fields["bonus"].Value);
+                                        dtRow["NonGauAmount"] = Convert.ToSingle(vmproRecords.Fields["bonus"].Value);
                                     }
 
-                                    if (Convert.ToSingle(sharedBonusPosted.Fields["amount"].Value) == 0)
+                                    if (Convert.ToSingle(vmproRecords.Fields["amount"].Value) == 0)
                                     {
                                         dtRow["GauAmount"] = DBNull.Value;
                                     }
                                     else
                                     {
-                                        dtRow["GauAmount"] = Convert.ToDouble(sharedBonusPosted.Fields["amount"].Value);
+                                        dtRow["GauAmount"] = Convert.ToDouble(vmproRecords.Fields["amount"].Value);
                                     }
 
-                                    dtRow["CashFlowDesc"] = sharedBonusPosted.Fields["Type"].Value;
+                                    dtRow["CashFlowDesc"] = vmproRecords.Fields["Type"].Value;
 
                                     cashFlowTable.Rows.Add(dtRow);
                                 }
 
-                                sharedBonusPosted.MoveNext();
+                                vmproRecords.MoveNext();
                             }
                         }
                     }
                 }
 
-                sharedBonusDataSet.Tables.Add(cashFlowTable);
+                reportDataSource.Tables.Add(cashFlowTable);
             }
             catch (Bralerio.AppServices.Exception.Exception Ex)
             {
@@ -266,9 +266,9 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MI
                 throw new Bralerio.AppServices.Exception.Exception("SYSTEM EXCEPTION occured in Bralerio.AppServices.BusinessLogic.VMGold.MI.CashFlowChartBL.GetVMPROData() " + Ex.Message, Ex);
             }
 
-            sharedBonusData = null;
+            vmproAccess = null;
 
-            return sharedBonusDataSet;
+            return reportDataSource;
         }
 
         //This method is used to fill the vmpro data with the real data
