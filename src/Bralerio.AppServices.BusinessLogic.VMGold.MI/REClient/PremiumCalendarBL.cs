@@ -229,12 +229,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MI
         private void GenerateCalendar(DataTable policyDetails, ref DataTable calendarTable)
         {
             //Initializing record level variable
-            int noofMonths = 0;
-            string policyCommDate = string.Empty;
-            string policyDueDay = string.Empty;
-
             DataRow topLevelRow = null;
-            DataRow[] childRow = null;
 
             //Exception Handling
             try
@@ -311,7 +306,6 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MI
             finally
             {
                 topLevelRow = null;
-                childRow = null;
             }
 
         }
