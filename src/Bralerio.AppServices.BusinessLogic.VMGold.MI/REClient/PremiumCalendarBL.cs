@@ -87,21 +87,21 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MI
 
                                     eom = this.GetEOM(eom);
 
-                                    if (Convert.ToDateTime(dr["CommDate"].ToString()).Day > eom.Day)
+                                    if (Convert.ToDateTime(dr["CommDate"]).Day > eom.Day)
                                     {
                                         eom = System.Convert.ToDateTime(eom.Day.ToString() + "/" + dueMonth.ToString() + "/" + dueYear.ToString());
                                     }
                                     else
                                     {
                                         //get the correct year to calculate the due date
-                                        eom = System.Convert.ToDateTime(System.Convert.ToDateTime(dr["CommDate"].ToString()).Day.ToString() + "/" + dueMonth.ToString() + "/" + dueYear.ToString());
+                                        eom = System.Convert.ToDateTime(System.Convert.ToDateTime(dr["CommDate"]).Day.ToString() + "/" + dueMonth.ToString() + "/" + dueYear.ToString());
                                     }
                                     //Apply also a condition to include only those dates, that fall
                                     //within the chosen financial year even if the comm. date falls short
 
                                     if (eom >= System.Convert.ToDateTime("01/04/" + tmpYear.ToString()) && eom < System.Convert.ToDateTime("01/04/" + System.Convert.ToString(tmpYear + 1)))
                                     {
-                                        if (eom >= System.Convert.ToDateTime(dr["CommDate"].ToString()))
+                                        if (eom >= System.Convert.ToDateTime(dr["CommDate"]))
                                         {
                                             dr["DueDate"] = eom;
                                             tmpPremCalDataTable.ImportRow(dr);
