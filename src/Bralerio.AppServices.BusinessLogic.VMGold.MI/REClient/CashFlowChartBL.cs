@@ -462,7 +462,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MI
 
                                     if (Convert.ToSingle(rclsVMPRORecords.Fields["bonus"].Value) == 0)
                                     {
-                                        dr["NonGauAmount"] = System.DBNull.Value; ;
+                                        dr["NonGauAmount"] = System.DBNull.Value;
                                     }
                                     else
                                     {
