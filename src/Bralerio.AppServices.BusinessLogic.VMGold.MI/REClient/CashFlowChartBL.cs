@@ -34,15 +34,13 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MI
 
         private void GetAnnuityDetails(DataTable outputData, DataTable cashFlowData)
         {
-            DataRowCollection outrows = null;
             DataRow aRow = null;
             DateTime annStartDate;
             DateTime PresentDate = DateTime.Today;
             int Age = 0;
             try
             {
-                outrows = outputData.Rows;
-                foreach (DataRow dr in outrows)
+                foreach (DataRow dr in outputData.Rows)
                 {
                     DataTable dtProdCategories = commonLibBL.GetProductCategory(Convert.ToInt32(dr["ProdID"]));
                     DataRow[] drNEF = dtProdCategories.Select("ProdGrouId = " + Convert.ToByte(ProductCategory.NEFP).ToString());
